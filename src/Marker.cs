@@ -1,0 +1,6 @@
+internal class Marker
+{
+	public Marker ()
+	{
+	}
+}
