@@ -260,11 +260,11 @@ public class Game : MonoBehaviour
 			int index = UnityEngine.Random.Range(0, listCount);
 			CellType returnCellType = (CellType) ((int)randomCellTypes[index]);
 			if(returnCellType == CellType.CELL_TYPE_STREN){
-				// With the ShiRen50 setting on, STREN is kept unless a 1-in-20 roll hits and
-				// rerolls it. With it off, STREN is kept only on a 1-in-8 roll.
+				// With the ShiRen50 setting on, STREN is kept only on a 1-in-20 roll. With it
+				// off, STREN is kept only on a 1-in-8 roll.
 				if(returnCellType == CellType.CELL_TYPE_STREN && ShiRen50){
 					int typeStrenMin = UnityEngine.Random.Range(0, 20);
-					if(typeStrenMin == 0){
+					if(typeStrenMin != 0){
 						index = UnityEngine.Random.Range(0, listCount-2);
 						returnCellType = (CellType) ((int)randomCellTypes[index]);
 					}
@@ -1625,7 +1625,6 @@ public class Game : MonoBehaviour
 		else if (updatedCheck)
 		{
 			checkAndRemove();
-			setCellNullBG();
 			updatedCheck = false;
 		}
 		
@@ -1712,6 +1711,7 @@ public class Game : MonoBehaviour
 		pauseButton.enabled = false;
 		
 		Shop.SetActive(true);
+		Shop.SendMessage("Start");
 	}
 	
 	public 	void exitShop(){

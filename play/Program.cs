@@ -1,0 +1,124 @@
+// The example host: plays the engine's part for a person. It builds a scene, reads one command a line,
+// runs 300 frames (10 s) after each and prints the screen. Usage: dotnet run --project play [-- SEED [SCENE]]
+using System;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+
+if (args.Length > 0) UnityEngine.Random.seed = int.Parse(args[0]);
+Application.LoadLevelAsync(args.Length > 1 ? args[1] : "Main");
+Engine.Run(300);
+Print();
+string line;
+while ((line = Console.ReadLine()) != null)
+{
+	string[] w = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+	if (w.Length == 0) continue;
+	int frames = 300;
+	switch (w[0])
+	{
+	case "tap" when w.Length > 1:
+		Tap(w[1], w.Length > 2 ? int.Parse(w[2]) : 0);
+		break;
+	case "toggle" when w.Length > 1:
+		tk2dUIToggleButton toggle = Root()?.GetComponent<Game>() is Game g ? typeof(Game).GetField(w[1])?.GetValue(g) as tk2dUIToggleButton : null;
+		if (toggle == null) Console.WriteLine("no toggle " + w[1]);
+		else if (toggle.enabled && Visible(toggle.gameObject)) toggle.IsOn = !toggle.IsOn;
+		break;
+	case "drag" when w.Length > 3:
+	case "touch" when w.Length > 2:
+		tk2dSprite tile = Root()?.GetComponent<Game>() != null ? Game.cells[int.Parse(w[1]), int.Parse(w[2])] : null;
+		if (tile == null)
+		{
+			Console.WriteLine("no tile there");
+			break;
+		}
+		float pixels = w.Length > 4 ? float.Parse(w[4]) : 110f;
+		Vector2 from = new Vector2(tile.transform.position.x, tile.transform.position.y), to = from;
+		if (w[0] == "drag")
+		{
+			to = w[3] switch
+			{
+				"left" => new Vector2(from.x - pixels, from.y),
+				"right" => new Vector2(from.x + pixels, from.y),
+				"up" => new Vector2(from.x, from.y + pixels),
+				"down" => new Vector2(from.x, from.y - pixels),
+				_ => from,
+			};
+		}
+		EasyTouch.Touch(tile.gameObject, from, to);
+		break;
+	case "key" when w.Length > 1 && Enum.TryParse(w[1], out KeyCode key):
+		Input.Press(key);
+		break;
+	case "wait" when w.Length > 1:
+		frames = (int)(float.Parse(w[1]) * 30);
+		break;
+	default:
+		Console.WriteLine("unknown command: " + line);
+		continue;
+	}
+	Engine.Run(frames);
+	Print();
+}
+
+// The scene's own object, which holds the scene's script.
+static GameObject Root() => Engine.Objects.FirstOrDefault(o => o.name == Engine.Scene);
+
+static bool Visible(GameObject go)
+{
+	for (Transform t = go.transform; t != null; t = t.parent) if (!t.gameObject.activeSelf) return false;
+	return true;
+}
+
+// A UI button's press: its message goes to the active scripts that have that method, with the whole number.
+static void Tap(string method, int n)
+{
+	bool heard = false;
+	foreach (GameObject go in Engine.Objects.Where(Visible).ToArray())
+	{
+		foreach (MonoBehaviour b in go.GetComponents<MonoBehaviour>().Where(b => b.enabled))
+		{
+			MethodInfo m = Engine.Method(b.GetType(), method);
+			ParameterInfo[] p = m?.GetParameters();
+			if (m == null || p.Length > 1 || p.Length == 1 && p[0].ParameterType != typeof(int)) continue;
+			heard = true;
+			m.Invoke(b, p.Length == 0 ? null : new object[] { n });
+		}
+	}
+	if (!heard) Console.WriteLine("no button sends " + method + " here");
+}
+
+static void Print()
+{
+	Console.WriteLine("== " + Engine.Scene + " ==");
+	GameObject root = Root();
+	GameObject[] shown = Engine.Objects.Where(Visible).ToArray();
+	if (root.GetComponent<Game>() is Game game)
+	{
+		Console.WriteLine("  " + string.Concat(Enumerable.Range(0, 6).Select(j => j.ToString().PadLeft(9))));
+		for (int i = 5; i >= 0; i--)
+		{
+			Console.Write(i + " ");
+			for (int j = 0; j < 6; j++)
+			{
+				Cell c = Game.cells[i, j]?.GetComponent<Cell>();
+				Console.Write((c == null ? "." : c.Type.ToString().Substring(10).ToLower()).PadLeft(9));
+			}
+			Console.WriteLine();
+		}
+		if (game.board != null) Console.WriteLine("empty slot: " + game.board.NullPosIndex.i + "," + game.board.NullPosIndex.j);
+		Console.WriteLine("toggles (IsOn): " + string.Join(" ", new[] { "zhanche", "killsr", "pauseButton", "soundButton" }.Select(n => n + "=" + (((tk2dUIToggleButton)typeof(Game).GetField(n).GetValue(game)).IsOn))));
+	}
+	Console.WriteLine("texts: " + string.Join("  ", shown.Select(o => o.GetComponent<tk2dTextMesh>()).Where(t => t != null).Select(t => t.gameObject.name + "=" + t.shown)));
+	Console.WriteLine("shown: " + string.Join(" ", shown.Where(o => o != root && o.transform.parent?.GetComponent<tk2dUIUpDownButton>() == null && !o.GetComponents<Component>().Any(c => c is tk2dSprite || c is tk2dTextMesh || c is tk2dUIToggleButton || c is tk2dSpriteAnimator || c is tk2dUIProgressBar || c is AudioSource)).Select(o => o.name)));
+	if (root.GetComponent<AudioSource>() is AudioSource music) Console.WriteLine("music: " + (music.isPlaying ? "on" : "off"));
+	if (root.GetComponent<HelpScript>() is HelpScript help) Console.WriteLine("help page: " + help.helpSprite.spriteName);
+	if (root.GetComponent<TutorialAnimController>() != null)
+	{
+		Console.WriteLine("sprite color: " + root.GetComponent<tk2dSprite>().color + ", clip: " + root.GetComponent<tk2dSpriteAnimator>().CurrentClip?.name + ", effect " + (Engine.Objects.Any(o => o.name == "Effect" && o.activeSelf) ? "shown" : "hidden"));
+	}
+	if (AndroidJavaObject.Calls.Count > 0) Console.WriteLine("activity: " + string.Join(" ", AndroidJavaObject.Calls));
+	AndroidJavaObject.Calls.Clear();
+	Console.WriteLine();
+}
