@@ -1,6 +1,7 @@
 // The example host: plays the engine's part for a person. It builds a scene, reads one command a line,
 // runs 300 frames (10 s) after each and prints the screen. Usage: dotnet run --project play [-- SEED [SCENE]]
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
@@ -9,50 +10,51 @@ if (args.Length > 0) UnityEngine.Random.seed = int.Parse(args[0]);
 Application.LoadLevelAsync(args.Length > 1 ? args[1] : "Main");
 Engine.Run(300);
 Print();
+Dictionary<string, Vector2> directions = new Dictionary<string, Vector2>
+{
+	["left"] = new Vector2(-1f, 0f), ["right"] = new Vector2(1f, 0f), ["up"] = new Vector2(0f, 1f), ["down"] = new Vector2(0f, -1f),
+};
 string line;
 while ((line = Console.ReadLine()) != null)
 {
 	string[] w = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
 	if (w.Length == 0) continue;
 	int frames = 300;
+	int n = 0, row = -1, col = -1;
+	float pixels = 110f;
+	bool number = w.Length < 3 || int.TryParse(w[2], out n);
+	bool cell = w.Length > 2 && int.TryParse(w[1], out row) && int.TryParse(w[2], out col) && row >= 0 && row < 6 && col >= 0 && col < 6;
 	switch (w[0])
 	{
-	case "tap" when w.Length > 1:
-		Tap(w[1], w.Length > 2 ? int.Parse(w[2]) : 0);
+	case "tap" when w.Length > 1 && number:
+		Tap(w[1], n);
 		break;
 	case "toggle" when w.Length > 1:
-		tk2dUIToggleButton toggle = Root()?.GetComponent<Game>() is Game g ? typeof(Game).GetField(w[1])?.GetValue(g) as tk2dUIToggleButton : null;
-		if (toggle == null) Console.WriteLine("no toggle " + w[1]);
-		else if (toggle.enabled && Visible(toggle.gameObject)) toggle.IsOn = !toggle.IsOn;
+		tk2dUIToggleButton toggle = Root().GetComponent<Game>() is Game g ? typeof(Game).GetField(w[1])?.GetValue(g) as tk2dUIToggleButton : null;
+		if (toggle == null)
+		{
+			Console.WriteLine("no toggle " + w[1]);
+			continue;
+		}
+		if (toggle.enabled && Visible(toggle.gameObject)) toggle.IsOn = !toggle.IsOn;
 		break;
-	case "drag" when w.Length > 3:
-	case "touch" when w.Length > 2:
-		tk2dSprite tile = Root()?.GetComponent<Game>() != null ? Game.cells[int.Parse(w[1]), int.Parse(w[2])] : null;
+	case "drag" when cell && w.Length > 3 && directions.ContainsKey(w[3]) && (w.Length < 5 || float.TryParse(w[4], out pixels)):
+	case "touch" when cell && w.Length == 3:
+		tk2dSprite tile = Root().GetComponent<Game>() != null ? Game.cells[row, col] : null;
 		if (tile == null)
 		{
 			Console.WriteLine("no tile there");
-			break;
+			continue;
 		}
-		float pixels = w.Length > 4 ? float.Parse(w[4]) : 110f;
 		Vector2 from = new Vector2(tile.transform.position.x, tile.transform.position.y), to = from;
-		if (w[0] == "drag")
-		{
-			to = w[3] switch
-			{
-				"left" => new Vector2(from.x - pixels, from.y),
-				"right" => new Vector2(from.x + pixels, from.y),
-				"up" => new Vector2(from.x, from.y + pixels),
-				"down" => new Vector2(from.x, from.y - pixels),
-				_ => from,
-			};
-		}
+		if (w[0] == "drag") to = new Vector2(from.x + directions[w[3]].x * pixels, from.y + directions[w[3]].y * pixels);
 		EasyTouch.Touch(tile.gameObject, from, to);
 		break;
 	case "key" when w.Length > 1 && Enum.TryParse(w[1], out KeyCode key):
 		Input.Press(key);
 		break;
-	case "wait" when w.Length > 1:
-		frames = (int)(float.Parse(w[1]) * 30);
+	case "wait" when w.Length > 1 && float.TryParse(w[1], out float seconds):
+		frames = (int)(seconds * 30);
 		break;
 	default:
 		Console.WriteLine("unknown command: " + line);
