@@ -31,14 +31,16 @@ namespace UnityEngine
 		internal static bool Send(GameObject go, string name, object value = null)
 		{
 			bool found = false;
-			foreach (MonoBehaviour b in go.components.OfType<MonoBehaviour>().ToArray())
-			{
-				MethodInfo m = Method(b.GetType(), name);
-				if (m == null) continue;
-				found = true;
-				m.Invoke(b, BindingFlags.DoNotWrapExceptions, null, m.GetParameters().Length == 0 ? null : new[] { value }, null);
-			}
+			foreach (MonoBehaviour b in go.components.OfType<MonoBehaviour>().ToArray()) found |= Call(b, name, value);
 			return found;
+		}
+
+		// Calls the script's method of that name, if it has one.
+		static bool Call(MonoBehaviour b, string name, object value = null)
+		{
+			MethodInfo m = Method(b.GetType(), name);
+			m?.Invoke(b, BindingFlags.DoNotWrapExceptions, null, m.GetParameters().Length == 0 ? null : new[] { value }, null);
+			return m != null;
 		}
 
 		internal static void Wake(GameObject go)
@@ -84,12 +86,12 @@ namespace UnityEngine
 					{
 						if (b.started) continue;
 						b.started = true;
-						Send1(b, "Start");
+						Call(b, "Start");
 					}
 				}
 				foreach (GameObject go in snapshot)
 				{
-					foreach (MonoBehaviour b in Scripts(go)) if (b.started) Send1(b, "Update");
+					foreach (MonoBehaviour b in Scripts(go)) if (b.started) Call(b, "Update");
 				}
 				foreach (var c in Coroutines.ToArray())
 				{
@@ -98,11 +100,6 @@ namespace UnityEngine
 				foreach (GameObject go in Doomed.ToArray()) if (Objects.Remove(go)) Kill(go);
 				Doomed.Clear();
 			}
-		}
-
-		static void Send1(MonoBehaviour b, string name)
-		{
-			Method(b.GetType(), name)?.Invoke(b, BindingFlags.DoNotWrapExceptions, null, null, null);
 		}
 	}
 
