@@ -1,11 +1,13 @@
 // The example host: plays the engine's part for a person. It builds a scene, reads one command a line,
-// runs 300 frames (10 s) after each and prints the screen. Usage: dotnet run --project play [-- SEED [SCENE]]
+// runs 300 frames (10 s) after each and prints the screen. Prefs outlive the run in prefs.txt.
+// Usage: dotnet run --project play [-- SEED [SCENE]]
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
 
+PlayerPrefs.Open("prefs.txt");
 if (args.Length > 0) UnityEngine.Random.seed = int.Parse(args[0]);
 Application.LoadLevelAsync(args.Length > 1 ? args[1] : "Main");
 Engine.Run(300);
@@ -73,10 +75,16 @@ static bool Visible(GameObject go)
 	return true;
 }
 
-// A UI button's press: its message goes to the active scripts that have that method, with the whole number.
+// A UI button's press: its message goes to the active scripts that have that method, with the whole number;
+// a button on an object that the scripts show and hide is pressed only while that object is shown.
 static void Tap(string method, int n)
 {
 	bool heard = false;
+	if (Scenes.ButtonHolders.TryGetValue(method, out string holder) && !Engine.Objects.Any(o => o.name == holder && Visible(o)))
+	{
+		Console.WriteLine("no button sends " + method + " here");
+		return;
+	}
 	foreach (GameObject go in Engine.Objects.Where(Visible).ToArray())
 	{
 		foreach (MonoBehaviour b in go.GetComponents<MonoBehaviour>().Where(b => b.enabled))

@@ -10,6 +10,13 @@ public static class Scenes
 {
 	static Dictionary<string, GameObject> prefabs;
 
+	// For each message whose button lies on an object that the scripts show and hide, that object's name.
+	public static readonly Dictionary<string, string> ButtonHolders = new Dictionary<string, string>
+	{
+		["OnPlayClick"] = "StartBtn", ["OnNewBtnClick"] = "NewObject", ["OnLoadBtnClick"] = "LoadObject", ["preButton"] = "preBtn", ["nextButton"] = "nextBtn",
+		["StartGame"] = "StartCon", ["reStartGame"] = "Over", ["OverQuit"] = "Over", ["fanPause"] = "puaseGameObject", ["puaseFanHui"] = "puaseGameObject", ["opneArchive"] = "puaseGameObject",
+	};
+
 	public static void Build(string scene)
 	{
 		GameObject root = new GameObject(scene);

@@ -3,8 +3,11 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Text.Json;
 
 namespace UnityEngine
 {
@@ -158,13 +161,31 @@ namespace UnityEngine
 	public static class PlayerPrefs
 	{
 		static readonly Dictionary<string, object> prefs = new Dictionary<string, object>();
+		static string file;
 		static T Get<T>(string key, T missing) => prefs.TryGetValue(key, out object v) && v is T t ? t : missing;
 		public static int GetInt(string key) => Get(key, 0);
 		public static float GetFloat(string key) => Get(key, 0f);
 		public static string GetString(string key) => Get(key, "");
-		public static void SetInt(string key, int value) => prefs[key] = value;
-		public static void SetFloat(string key, float value) => prefs[key] = value;
-		public static void SetString(string key, string value) => prefs[key] = value;
+		public static void SetInt(string key, int value) => Set(key, value);
+		public static void SetFloat(string key, float value) => Set(key, value);
+		public static void SetString(string key, string value) => Set(key, value);
+
+		// The host names the file that keeps the prefs between runs, as a phone does: read now, written on each Set.
+		public static void Open(string path)
+		{
+			file = path;
+			if (!File.Exists(path)) return;
+			foreach (string[] p in JsonSerializer.Deserialize<string[][]>(File.ReadAllText(path)))
+			{
+				prefs[p[1]] = p[0] == "Int32" ? int.Parse(p[2]) : p[0] == "Single" ? float.Parse(p[2], CultureInfo.InvariantCulture) : p[2];
+			}
+		}
+
+		static void Set(string key, object value)
+		{
+			prefs[key] = value;
+			if (file != null) File.WriteAllText(file, JsonSerializer.Serialize(prefs.Select(p => new[] { p.Value.GetType().Name, p.Key, Convert.ToString(p.Value, CultureInfo.InvariantCulture) })));
+		}
 		public static bool HasKey(string key) => prefs.ContainsKey(key);
 		public static void DeleteAll() => prefs.Clear();
 	}
