@@ -157,7 +157,7 @@ namespace UnityEngine
 		public static int height = 1280;
 	}
 
-	// Kept in memory for the run.
+	// Kept in memory, and in the file that the host names.
 	public static class PlayerPrefs
 	{
 		static readonly Dictionary<string, object> prefs = new Dictionary<string, object>();
@@ -169,6 +169,8 @@ namespace UnityEngine
 		public static void SetInt(string key, int value) => Set(key, value);
 		public static void SetFloat(string key, float value) => Set(key, value);
 		public static void SetString(string key, string value) => Set(key, value);
+		public static bool HasKey(string key) => prefs.ContainsKey(key);
+		public static void DeleteAll() => prefs.Clear();
 
 		// The host names the file that keeps the prefs between runs, as a phone does: read now, written on each Set.
 		public static void Open(string path)
@@ -186,8 +188,6 @@ namespace UnityEngine
 			prefs[key] = value;
 			if (file != null) File.WriteAllText(file, JsonSerializer.Serialize(prefs.Select(p => new[] { p.Value.GetType().Name, p.Key, Convert.ToString(p.Value, CultureInfo.InvariantCulture) })));
 		}
-		public static bool HasKey(string key) => prefs.ContainsKey(key);
-		public static void DeleteAll() => prefs.Clear();
 	}
 
 	public static class Debug

@@ -89,10 +89,10 @@ public class tk2dUIAudioManager
 {
 	public static readonly tk2dUIAudioManager Instance = new tk2dUIAudioManager();
 
-	// Whether UI clicks sound.
-	public bool isSound = true;
-
-	public void setIsSound(bool value) => isSound = value;
+	// Whether UI clicks sound; no click sound is played here, so nothing is kept.
+	public void setIsSound(bool value)
+	{
+	}
 }
 
 public class tk2dSpriteCollectionData
