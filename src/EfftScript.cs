@@ -1,20 +1,24 @@
 using UnityEngine;
 
 /// <summary>
-/// Hides its object after ActiveTimes seconds once made visible. ActiveTimes is static, so every
-/// instance shares and counts down the same timer, and it is never reset.
+/// Hides its object after the given seconds, or ActiveTimes seconds when none is given, once made
+/// visible. Each instance counts down its own time, which restarts at each toActive.
 /// </summary>
 public class EfftScript : MonoBehaviour {
 
 	public static float ActiveTimes = 5.0f;
 	
+	private float leftTimes;
+	
 	public bool visable;
 	
 	/// <summary>
-	/// The times argument is ignored; only visibility is switched on.
+	/// Shows the object again for times seconds.
 	/// </summary>
 	public void toActive(int times){
 		this.visable=true;
+		leftTimes = times > 0 ? times : ActiveTimes;
+		this.gameObject.SetActive(true);
 	}
 	
 	// Use this for initialization
@@ -29,11 +33,11 @@ public class EfftScript : MonoBehaviour {
 		
 		if(visable){
 			
-			ActiveTimes -= Time.deltaTime;
+			leftTimes -= Time.deltaTime;
 			
-			Debug.Log("tttt"+ActiveTimes);
+			Debug.Log("tttt"+leftTimes);
 			
-			if(ActiveTimes<=0){
+			if(leftTimes<=0){
 				this.visable=false;
 				
 				this.gameObject.SetActive(false);

@@ -223,11 +223,15 @@ public class Game : MonoBehaviour
 		isPause = false;
 		toushi = false;
 
+		zhanche.OnToggle -= onZhancheToggle;
 		zhanche.OnToggle += onZhancheToggle;
+		killsr.OnToggle -= onKillsrToggle;
 		killsr.OnToggle += onKillsrToggle;
 		
+		pauseButton.OnToggle -= onPauseToggle;
 		pauseButton.OnToggle += onPauseToggle;
 		soundButton.IsOn = (!IsSound);
+		soundButton.OnToggle -= onSoundToggle;
 		soundButton.OnToggle += onSoundToggle;
 		killObject = null;
 		AnimSprite.gameObject.SetActive(false);

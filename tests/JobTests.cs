@@ -265,6 +265,9 @@ public class JobTests
 		Assert.Equal(new[] { "sendHandlerMessage(4)" }, AndroidJavaObject.Calls);
 		game.SendMessage("reStartGame");
 		Engine.Run(30);
+		// The new board's init leaves one handler a toggle.
+		FieldInfo onToggle = typeof(tk2dUIToggleButton).GetField("OnToggle", BindingFlags.NonPublic | BindingFlags.Instance);
+		Assert.Single(((System.Delegate)onToggle.GetValue(game.pauseButton)).GetInvocationList());
 		Assert.False(game.Over.activeSelf);
 		Assert.Equal(300, game.remaInt);
 		Assert.Equal(35, Game.cells.Cast<tk2dSprite>().Count(c => c != null));
@@ -324,11 +327,17 @@ public class JobTests
 		Assert.Equal("walk", After(KeyCode.A, 3));
 		Assert.Equal("idle", After(KeyCode.W, 1));
 		EfftScript effect = Engine.Objects.Select(o => o.GetComponent<EfftScript>()).First(e => e != null);
-		effect.SendMessage("toActive", 0);
-		Engine.Run(140);
-		Assert.True(effect.gameObject.activeSelf);
-		Engine.Run(20);
-		Assert.False(effect.gameObject.activeSelf);
+		EfftScript[] effects = { effect, (EfftScript)Object.Instantiate(effect, Vector3.zero, Quaternion.identity) };
+		Engine.Run(1);
+		// Each counts its own time, ActiveTimes (5 s) for 0, and shows again for the next call's seconds.
+		foreach (int seconds in new[] { 0, 2 })
+		{
+			foreach (EfftScript e in effects) e.SendMessage("toActive", seconds);
+			Engine.Run((seconds > 0 ? seconds : 5) * 30 - 10);
+			Assert.True(effects.All(e => e.gameObject.activeSelf));
+			Engine.Run(20);
+			Assert.False(effects.Any(e => e.gameObject.activeSelf));
+		}
 	}
 
 	[Fact]
