@@ -94,11 +94,11 @@ public class Cell : MonoBehaviour {
 	// Update is called once per frame
 	void Update ()
 	{
-		// Lerp by deltaTime*10 closes part of the remaining distance each frame. The object is
+		// Lerp by deltaTime*Speed closes part of the remaining distance each frame. The object is
 		// destroyed once it is within 1 unit and never exactly reaches moveTo.
 		if(this.canMoveTo){
 			
-			this.transform.position = Vector3.Lerp (this.transform.position, this.moveTo, Time.deltaTime * 10f);
+			this.transform.position = Vector3.Lerp (this.transform.position, this.moveTo, Time.deltaTime * Speed);
 			
 			float distance = Vector3.Distance (this.transform.position, this.moveTo);
 			

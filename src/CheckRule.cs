@@ -29,7 +29,7 @@ public class CheckRule : Object
 		
 		ruleList = new ArrayList();
 		
-		MaxCellType = 11;
+		MaxCellType = (int)CellType.CELL_TYPE_MS1;
 		
 		Rule  r;
 		//玻璃兵：mu1 mu1=mu2,mu2m2=mu3,mu3mu3=mu4,mu4mu4=mu5,s1s1=s2,s2s2=s3,s3s3=s4,s4s4=s5,mu5mu5=0,s5s5=0;
@@ -244,7 +244,7 @@ public class CheckRule : Object
 					
 					int type=(int)list.cellType;
 					
-					// Types below MaxCellType (11) always take the rule result. Types at or above
+					// Types below MaxCellType (MS1) always take the rule result. Types at or above
 					// it are never downgraded to CELL_TYPE_NULL.
 					if(type<CheckRule.MaxCellType){
 						

@@ -1924,8 +1924,8 @@ public class Game : MonoBehaviour
 		Vector3 hpos = HshiziGameobject.transform.position;
 		Vector3 vpois = VshiziGameobject.transform.position;
 		
-		HshiziGameobject.transform.position = new Vector3(274f + boardAn.position.x,index.i*110+boardAn.position.y,hpos.z);
-		VshiziGameobject.transform.position = new Vector3(index.j*110 + boardAn.position.x,276f+boardAn.position.y,vpois.z);
+		HshiziGameobject.transform.position = new Vector3(274f + boardAn.position.x,index.i*CELLWH+boardAn.position.y,hpos.z);
+		VshiziGameobject.transform.position = new Vector3(index.j*CELLWH + boardAn.position.x,276f+boardAn.position.y,vpois.z);
 		
 		HshiziGameobject.SetActive(true);
 		VshiziGameobject.SetActive(true);
