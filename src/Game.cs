@@ -1056,9 +1056,6 @@ public class Game : MonoBehaviour
 			float dx = ePos.x;
 			float dy = ePos.y;
 
-			float diffX = Mathf.Abs(sx - dx);
-			float diffY = Mathf.Abs(sy - dy);
-
 			float jdiffX = sx - dx;
 			float jdiffY = sy - dy;
 
@@ -1863,13 +1860,6 @@ public class Game : MonoBehaviour
 	private void loadGameData(string nameKey){
 		
 		int[,] Array = PlayerPrefsX.GetIntArray (nameKey, 6);
-		string data = string.Empty;
-		for(int i = 0; i< 6;i++){
-			for (int j= 0; j < 6; j++) {
-				data =  data + Array[i,j] + ",";	
-			}
-			data = data +"|";
-		}
 		
 		cells = new tk2dSprite[6, 6];
 		init();

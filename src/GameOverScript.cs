@@ -8,8 +8,7 @@ public class GameOverScript : MonoBehaviour {
 	void Start () {
 		
 		
-		int isR = 0;
-		isR = PlayerPrefs.GetInt ("IsRate");
+		int isR = PlayerPrefs.GetInt ("IsRate");
 		if (isR == 0) {
 			AndroidJavaClass jc = new AndroidJavaClass ("com.unity3d.player.UnityPlayer"); 
 			AndroidJavaObject  jo = jc.GetStatic<AndroidJavaObject> ("currentActivity");

@@ -21,9 +21,7 @@ public class HelpScript : MonoBehaviour {
 
 		preBtn.gameObject.SetActive (false);
 
-		int isSo = 0;
-		
-		isSo = PlayerPrefs.GetInt ("IsSound");
+		int isSo = PlayerPrefs.GetInt ("IsSound");
 		
 		if (isSo == 0) {
 			IsSound = true;
@@ -82,9 +80,7 @@ public class HelpScript : MonoBehaviour {
 		buttonAudio.Play();
 		}
 
-		int isS = 0;
-		
-		isS = PlayerPrefs.GetInt ("GameHelp");
+		int isS = PlayerPrefs.GetInt ("GameHelp");
 		if (isS == 0) {
 			Globe.LoadingScene("Main");
 		}else{

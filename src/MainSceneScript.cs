@@ -19,9 +19,7 @@ public class MainSceneScript : MonoBehaviour {
 
 		Screen.orientation = ScreenOrientation.Portrait;
 
-		int isSo = 0;
-		
-		isSo = PlayerPrefs.GetInt ("IsSound");
+		int isSo = PlayerPrefs.GetInt ("IsSound");
 
 		if (isSo == 0) {
 			IsSound = true;
@@ -60,9 +58,7 @@ public class MainSceneScript : MonoBehaviour {
 		if(IsSound){
 			buttonAudio.Play();
 		}
-		int isS = 0;
-
-		isS = PlayerPrefs.GetInt ("GameData");
+		int isS = PlayerPrefs.GetInt ("GameData");
 		StartObject.SetActive (true);
 		StartBtn.SetActive (false);
 

@@ -22,8 +22,6 @@ public class NeiGou : MonoBehaviour {
 	// Use this for initialization
 	void Start () {
 		ShuiJing = PlayerPrefs.GetInt ("ShuiJing");
-	
-		int rema = PlayerPrefs.GetInt ("Rema");
 		
 		if (ShuiJing < 300) {
 			buttonR.enabled = false;
@@ -108,7 +106,6 @@ public class NeiGou : MonoBehaviour {
 			
 			ShuijingText.text = ShuiJing.ToString();
 			ShuijingText.Commit();
-		}else {
 		}
 		
 		

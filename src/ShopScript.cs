@@ -46,8 +46,6 @@ public class ShopScript : MonoBehaviour {
 		
 		GameMain.SendMessage ("ShopBuyChe");
 
-		if (lvCount < 300) {
-		}
 		
 
 	}
@@ -66,8 +64,6 @@ public class ShopScript : MonoBehaviour {
 
 		GameMain.SendMessage ("ShopBuyShi");
 
-		if (lvCount < 500) {
-		}
 
 	}
 	
