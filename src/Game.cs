@@ -114,8 +114,8 @@ public class Game : MonoBehaviour
 		initRandomCellTypeList();
 		
 		// Load游戏
-		int GameDataInt = PlayerPrefs.GetInt("LoadGame");
-		if (GameDataInt == 0)
+		int loadGame = PlayerPrefs.GetInt("LoadGame");
+		if (loadGame == 0)
 		{
 			// 开始新游戏
 			addGameObjects();
@@ -123,10 +123,10 @@ public class Game : MonoBehaviour
 		else{
 			// Load游戏
 			
-			int[,] MyArrayC = PlayerPrefsX.GetIntArray ("TestArray", 6);
-			Debug.Log(MyArrayC);
+			int[,] savedBoard = PlayerPrefsX.GetIntArray ("TestArray", 6);
+			Debug.Log(savedBoard);
 			
-			if(MyArrayC.Length>0)
+			if(savedBoard.Length>0)
 			{
 				loadGameData("TestArray");
 				// The LoadGame flag is cleared after a successful load, so the next scene start
@@ -1178,7 +1178,7 @@ public class Game : MonoBehaviour
 		appearIndex.j = nullIndex.j;
 		
 		// Every committed slide costs one of the remaining moves.
-		remanng();
+		reduceRema();
 	}
 
 	private void moveObjectToDown()
@@ -1200,7 +1200,7 @@ public class Game : MonoBehaviour
 		appearIndex.i = -1;
 		appearIndex.j = nullIndex.j;
 		
-		remanng();
+		reduceRema();
 	}
 
 	private void moveObjectToRight()
@@ -1221,7 +1221,7 @@ public class Game : MonoBehaviour
 		touchMoveFlag = true;
 		appearIndex.i = nullIndex.i;
 		appearIndex.j = -1;
-		remanng();
+		reduceRema();
 	}
 
 	private void moveObjectToLeft()
@@ -1242,7 +1242,7 @@ public class Game : MonoBehaviour
 		touchMoveFlag = true;
 		appearIndex.i = nullIndex.i;
 		appearIndex.j = -1;
-		remanng();
+		reduceRema();
 	}
 
 
@@ -1272,9 +1272,9 @@ public class Game : MonoBehaviour
 				canTouch = true;
 				setCellNullBG();
 			}
-			for(int iii = 0;iii < removeObjectMoveLists.Count; iii++)
+			for(int i = 0;i < removeObjectMoveLists.Count; i++)
 			{
-				CheckCellList li = (CheckCellList) removeObjectMoveLists[iii];
+				CheckCellList li = (CheckCellList) removeObjectMoveLists[i];
 				// removeObjectCount sums the cells of all groups. removeObjectCallBack counts it
 				// down once per cell and only refills the board when it reaches zero. For example,
 				// groups of 3 and 4 cells mean 7 callbacks before addNewObject runs.
@@ -1505,7 +1505,7 @@ public class Game : MonoBehaviour
 	/// <summary>
 	/// remaInt never goes below 0. Update ends the game once it reaches 0.
 	/// </summary>
-	public void remanng(){
+	public void reduceRema(){
 		if(remaInt == 0){
 			return;
 		}
@@ -1859,14 +1859,14 @@ public class Game : MonoBehaviour
 	/// </summary>
 	private void loadGameData(string nameKey){
 		
-		int[,] Array = PlayerPrefsX.GetIntArray (nameKey, 6);
+		int[,] boardData = PlayerPrefsX.GetIntArray (nameKey, 6);
 		
 		cells = new tk2dSprite[6, 6];
 		init();
 		for (int i = 0; i < 6; i++)
 			for (int j = 0; j < 6; j++)
 			{
-				int typeid = Array[i,j];
+				int typeid = boardData[i,j];
 				if(typeid != 0){
 					tk2dSprite prefab = getRandomSprite((CellType)typeid);
 					tk2dSprite temp = (tk2dSprite)Instantiate(prefab, poses[i, j], Quaternion.identity);
@@ -1876,7 +1876,7 @@ public class Game : MonoBehaviour
 					c.setPosIndex(i, j);
 				}
 			}
-		board = new Board(Array);
+		board = new Board(boardData);
 		board.getNullIndex();
 		setCellNullBG();
 		
@@ -1912,10 +1912,10 @@ public class Game : MonoBehaviour
 	
 	public void showShiZi(PosIndex index){
 		Vector3 hpos = HshiziGameobject.transform.position;
-		Vector3 vpois = VshiziGameobject.transform.position;
+		Vector3 vpos = VshiziGameobject.transform.position;
 		
 		HshiziGameobject.transform.position = new Vector3(274f + boardAn.position.x,index.i*CELLWH+boardAn.position.y,hpos.z);
-		VshiziGameobject.transform.position = new Vector3(index.j*CELLWH + boardAn.position.x,276f+boardAn.position.y,vpois.z);
+		VshiziGameobject.transform.position = new Vector3(index.j*CELLWH + boardAn.position.x,276f+boardAn.position.y,vpos.z);
 		
 		HshiziGameobject.SetActive(true);
 		VshiziGameobject.SetActive(true);

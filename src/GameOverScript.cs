@@ -8,8 +8,8 @@ public class GameOverScript : MonoBehaviour {
 	void Start () {
 		
 		
-		int isR = PlayerPrefs.GetInt ("IsRate");
-		if (isR == 0) {
+		int israte = PlayerPrefs.GetInt ("IsRate");
+		if (israte == 0) {
 			AndroidJavaClass jc = new AndroidJavaClass ("com.unity3d.player.UnityPlayer"); 
 			AndroidJavaObject  jo = jc.GetStatic<AndroidJavaObject> ("currentActivity");
 			

@@ -21,9 +21,9 @@ public class HelpScript : MonoBehaviour {
 
 		preBtn.gameObject.SetActive (false);
 
-		int isSo = PlayerPrefs.GetInt ("IsSound");
+		int issound = PlayerPrefs.GetInt ("IsSound");
 		
-		if (isSo == 0) {
+		if (issound == 0) {
 			IsSound = true;
 		}else{
 			IsSound = false;
@@ -80,8 +80,8 @@ public class HelpScript : MonoBehaviour {
 		buttonAudio.Play();
 		}
 
-		int isS = PlayerPrefs.GetInt ("GameHelp");
-		if (isS == 0) {
+		int gamehelp = PlayerPrefs.GetInt ("GameHelp");
+		if (gamehelp == 0) {
 			Globe.LoadingScene("Main");
 		}else{
 			PlayerPrefs.SetInt ("LoadGame",1);

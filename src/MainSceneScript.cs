@@ -19,9 +19,9 @@ public class MainSceneScript : MonoBehaviour {
 
 		Screen.orientation = ScreenOrientation.Portrait;
 
-		int isSo = PlayerPrefs.GetInt ("IsSound");
+		int issound = PlayerPrefs.GetInt ("IsSound");
 
-		if (isSo == 0) {
+		if (issound == 0) {
 			IsSound = true;
 			audio.Play();
 		}else{
@@ -58,11 +58,11 @@ public class MainSceneScript : MonoBehaviour {
 		if(IsSound){
 			buttonAudio.Play();
 		}
-		int isS = PlayerPrefs.GetInt ("GameData");
+		int gamedata = PlayerPrefs.GetInt ("GameData");
 		StartObject.SetActive (true);
 		StartBtn.SetActive (false);
 
-		if (isS == 0) {
+		if (gamedata == 0) {
 			LoadObject.SetActive (false);
 		}
 	}
